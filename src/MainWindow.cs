@@ -548,17 +548,10 @@ namespace IconChanger
                 TagProperties tp = new TagProperties();
                 tp.Basepath = string.Empty;
 
-                // get parent folder
-                string path = Path.Combine(@"HKEY_LOCAL_MACHINE", key);
-
-                DirectoryInfo dir = new DirectoryInfo(path);
-                dir = dir.Parent;
-                tp.Fullpath = dir.FullName;
-
-                // FullName comes back rooted, so this strips the leading "\HKEY_LOCAL_MACHINE\"
-                // and leaves a relative key. For key Security\Shell\startinfo\start\Games the ".."
-                // entry gets Fullpath Security\Shell\startinfo\start.
-                tp.Fullpath = tp.Fullpath.Replace(@"\HKEY_LOCAL_MACHINE\", string.Empty); 
+                // get parent folder: the key up to its last "\". For key
+                // Security\Shell\startinfo\start\Games the ".." entry gets Fullpath
+                // Security\Shell\startinfo\start.
+                tp.Fullpath = key.Substring(0, key.LastIndexOf(@"\"));
 
                 tp.isRegistry = true;
                 tp.isFolder = true;

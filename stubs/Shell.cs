@@ -1,0 +1,47 @@
+// Stand-ins for the device shell (Gambit.Runtime): its icons, the start menu's refresh and the
+// device's reset. Only the members that the program calls are here.
+using System;
+using System.Drawing;
+
+namespace Gambit.Runtime
+{
+    public class ShellIconCache
+    {
+        public enum IconSize { Small, Large }
+
+        public Size Imagesize;
+
+        public ShellIconCache(IconSize size)
+        {
+            Imagesize = size == IconSize.Small ? new Size(16, 16) : new Size(32, 32);
+        }
+
+        /// <summary>A blank icon of Imagesize for any path, also for one that does not exist.</summary>
+        public Icon GetIcon(string path)
+        {
+            using (Bitmap bitmap = new Bitmap(Imagesize.Width, Imagesize.Height))
+            {
+                return Icon.FromHandle(bitmap.GetHicon());
+            }
+        }
+    }
+}
+
+namespace Gambit.Runtime.InteropServices
+{
+    public static class SystemFunctions
+    {
+        public static void RefreshStartMenu()
+        {
+            Console.WriteLine("The start menu was told to refresh.");
+        }
+    }
+
+    public static class PowerManager
+    {
+        public static void ResetPocketPC()
+        {
+            Console.WriteLine("The device would reset now.");
+        }
+    }
+}
