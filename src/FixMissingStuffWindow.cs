@@ -35,8 +35,7 @@ namespace IconChanger
 
 		private void InitializeControls()
 		{
-			// "." names the Programs folder itself, also where its path is empty.
-			ScanFolder(new DirectoryInfo(Path.Combine(GlobalHelper.Programs_folder, ".")), string.Empty);
+			ScanFolder(new DirectoryInfo(GlobalHelper.Programs_folder), string.Empty);
 		}
 
 		private void InitializeControlEvents()

@@ -357,8 +357,9 @@ namespace IconChanger
         private void InitializeControls()
         {
             // Both folder paths must be set before the first list build, because entry paths are
-            // mapped onto them.
-            GlobalHelper.Programs_folder = Environment.GetFolderPath(Environment.SpecialFolder.Programs);
+            // mapped onto them. Where the platform names no Programs folder (""), the folder the
+            // program is started in stands for it; a rooted path is kept as it is.
+            GlobalHelper.Programs_folder = Path.Combine(Environment.CurrentDirectory, Environment.GetFolderPath(Environment.SpecialFolder.Programs));
             GlobalHelper.base_folder = Environment.GetFolderPath(Environment.SpecialFolder.StartMenu);
 
             // set image list
