@@ -1,6 +1,7 @@
 // Stand-ins for the device's picture pickers (JWMDPictureBrowserControl.PictureBrowser and
 // Microsoft.WindowsMobile.Forms.SelectPictureDialog): both hand on to OpenFileDialog, and
 // FileName is "" after a cancel.
+using System;
 using System.Windows.Forms;
 
 namespace JWMDPictureBrowserControl
@@ -41,6 +42,8 @@ namespace Microsoft.WindowsMobile.Forms
         {
             using (OpenFileDialog dialog = new OpenFileDialog())
             {
+                // The device's picker starts in My Documents.
+                dialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                 dialog.Filter = Filter;
                 dialog.Title = Title;
                 DialogResult result = dialog.ShowDialog();

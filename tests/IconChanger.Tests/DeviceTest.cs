@@ -90,22 +90,28 @@ namespace IconChanger.Tests
         {
             Queue<Step> pending = new Queue<Step>(steps);
             DateTime limit = DateTime.Now.AddSeconds(20);
+            bool posted = false;
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
             timer.Interval = 100;
             timer.Tick += delegate
             {
-                // The newest form with the step's title; past the time limit, a form nobody
-                // answers is closed so that the test fails instead of hanging.
-                Form[] forms = Application.OpenForms.Cast<Form>().Where(f => f != Window && f.Visible).Reverse().ToArray();
-                Form form = pending.Count == 0 ? null : forms.FirstOrDefault(f => f.Text == pending.Peek().Title);
-                if (form != null)
+                // Only the newest open form answers, once the previous answer has begun; past the
+                // time limit, a form nobody answers is closed so that the test fails, not hangs.
+                Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f != Window && f.Visible);
+                if (form != null && !posted && pending.Count > 0 && form.Text == pending.Peek().Title
+                    && (form.GetType().Name == "MessageBoxForm") == pending.Peek().IsBox)
                 {
                     Step step = pending.Dequeue();
-                    form.BeginInvoke((MethodInvoker)delegate { foreach (Action<Form> act in step.Acts) act(form); });
+                    posted = true;
+                    form.BeginInvoke((MethodInvoker)delegate
+                    {
+                        posted = false;
+                        foreach (Action<Form> act in step.Acts) act(form);
+                    });
                 }
-                else if (DateTime.Now > limit && forms.Length > 0)
+                else if (DateTime.Now > limit && form != null)
                 {
-                    forms[0].Close();
+                    form.Close();
                 }
             };
             timer.Start();
@@ -118,12 +124,19 @@ namespace IconChanger.Tests
         protected class Step
         {
             public string Title;
+            public bool IsBox;
             public Action<Form>[] Acts;
         }
 
         protected static Step On(string title, params Action<Form>[] acts)
         {
             return new Step { Title = title, Acts = acts };
+        }
+
+        /// <summary>Answers the message box with this caption by pressing the button.</summary>
+        protected static Step Box(string caption, string button)
+        {
+            return new Step { Title = caption, IsBox = true, Acts = new[] { Press(button) } };
         }
 
         /// <summary>Clicks the button or menu item with this text or name.</summary>

@@ -53,11 +53,11 @@ namespace IconChanger.Tests
         public void DeleteAsksFirstAndNoKeepsTheEntry()
         {
             Select("Notes.lnk");
-            Click("menu_DeleteFolder", On("Confirmation", Press("No")));
+            Click("menu_DeleteFolder", Box("Confirmation", "No"));
             Assert.Contains("Notes.lnk", Names);
 
             Select("Notes.lnk");
-            Click("menu_DeleteFolder", On("Confirmation", Press("Yes")));
+            Click("menu_DeleteFolder", Box("Confirmation", "Yes"));
             Assert.DoesNotContain("Notes.lnk", Names);
             Assert.False(File.Exists("Notes.lnk"));
         }
@@ -76,10 +76,10 @@ namespace IconChanger.Tests
         [Fact]
         public void ResetDeviceAsksAndNoDoesNothing()
         {
-            Click("menu_ResetDevice", On("Confirmation", Press("No")));
+            Click("menu_ResetDevice", Box("Confirmation", "No"));
             Assert.DoesNotContain("reset", Output.ToString());
 
-            Click("menu_ResetDevice", On("Confirmation", Press("Yes")));
+            Click("menu_ResetDevice", Box("Confirmation", "Yes"));
             Assert.Contains("device would reset now", Output.ToString());
         }
 
@@ -121,7 +121,7 @@ namespace IconChanger.Tests
                 File.Copy(file, Path.Combine(cache, Path.GetFileName(file)), true);
             }
 
-            Click("menu_HTCSense_ClearIconCache", On("Clean Icon Cache", Press("Yes")), On("", Press("OK")), On("Confirmation", Press("No")));
+            Click("menu_HTCSense_ClearIconCache", Box("Clean Icon Cache", "Yes"), Box("", "OK"), Box("Confirmation", "No"));
             Assert.Empty(Directory.GetFiles(cache, "*.bmg"));
         }
 
