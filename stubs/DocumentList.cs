@@ -1,6 +1,6 @@
 // Stand-in for Microsoft.WindowsCE.Forms.DocumentList, the device's document picker: a list of
 // the files under My Documents and its subfolders that match Filter ("Name|*.ext"). Activating
-// one (double-click or Enter) raises DocumentActivated with its full path.
+// one (double-click) raises DocumentActivated with its full path.
 using System;
 using System.IO;
 using System.Windows.Forms;
@@ -31,15 +31,6 @@ namespace Microsoft.WindowsCE.Forms
         {
             base.OnDoubleClick(e);
             Activate();
-        }
-
-        protected override void OnKeyDown(KeyEventArgs e)
-        {
-            base.OnKeyDown(e);
-            if (e.KeyCode == Keys.Enter)
-            {
-                Activate();
-            }
         }
 
         private void Activate()

@@ -7,13 +7,12 @@ namespace Gambit.Runtime
 {
     public class ShellIconCache
     {
-        public enum IconSize { Small, Large }
+        public enum IconSize { Small }
 
-        public Size Imagesize;
+        public Size Imagesize = new Size(16, 16);
 
         public ShellIconCache(IconSize size)
         {
-            Imagesize = size == IconSize.Small ? new Size(16, 16) : new Size(32, 32);
         }
 
         /// <summary>A blank icon of Imagesize for any path, also for one that does not exist.</summary>
