@@ -14,16 +14,20 @@ namespace JWMDPictureBrowserControl
         public string Title = string.Empty;
         public string FileName = string.Empty;
 
-        public DialogResult ShowDialog()
+        public void ShowDialog()
+        {
+            FileName = Pick(InitialDirectory, Filter + "|*" + Filter, Title);
+        }
+
+        /// <summary>The file picked in an OpenFileDialog, or "" after a cancel.</summary>
+        internal static string Pick(string initialDirectory, string filter, string title)
         {
             using (OpenFileDialog dialog = new OpenFileDialog())
             {
-                dialog.InitialDirectory = InitialDirectory;
-                dialog.Filter = Filter + "|*" + Filter;
-                dialog.Title = Title;
-                DialogResult result = dialog.ShowDialog();
-                FileName = result == DialogResult.OK ? dialog.FileName : string.Empty;
-                return result;
+                dialog.InitialDirectory = initialDirectory;
+                dialog.Filter = filter;
+                dialog.Title = title;
+                return dialog.ShowDialog() == DialogResult.OK ? dialog.FileName : string.Empty;
             }
         }
     }
@@ -38,18 +42,10 @@ namespace Microsoft.WindowsMobile.Forms
         public string Filter = string.Empty;
         public string FileName = string.Empty;
 
-        public DialogResult ShowDialog()
+        public void ShowDialog()
         {
-            using (OpenFileDialog dialog = new OpenFileDialog())
-            {
-                // The device's picker starts in My Documents.
-                dialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-                dialog.Filter = Filter;
-                dialog.Title = Title;
-                DialogResult result = dialog.ShowDialog();
-                FileName = result == DialogResult.OK ? dialog.FileName : string.Empty;
-                return result;
-            }
+            // The device's picker starts in My Documents.
+            FileName = JWMDPictureBrowserControl.PictureBrowser.Pick(Environment.GetFolderPath(Environment.SpecialFolder.Personal), Filter, Title);
         }
     }
 }
