@@ -21,7 +21,7 @@ namespace IconChanger
         /// <summary>
         /// Themes are kept under My Documents, where Browse finds their .ictp files.
         /// </summary>
-        public static string base_theme_folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), @"IconChanger\Themes");
+        public static string base_theme_folder = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "IconChanger"), "Themes");
         public static string base_theme_cache_folder = Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), @"IconChanger\Cache")).FullName;
         /// <summary>
         /// The registry key of the list shown, rebuilt after each change.

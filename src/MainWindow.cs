@@ -1405,11 +1405,11 @@ namespace IconChanger
         }
         private void ShowHideDefaultProgramIcon(bool show)
         {
-            // Every item, including "..", is retargeted. Only the image index changes, and the
+            // Every item but "..", which keeps its image, is retargeted. Only the image index changes, and the
             // list is not rebuilt.
             foreach(ListViewItem item in lvLists.Items)
             {
-                if(item.Tag != null)
+                if(item.Tag != null && item.Text != "..")
                 {
                     TagProperties tp = (TagProperties)item.Tag;
 

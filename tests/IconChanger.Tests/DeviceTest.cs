@@ -22,6 +22,8 @@ namespace IconChanger.Tests
         protected const string Start = @"Security\Shell\startinfo\start";
         protected readonly string Root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
         protected readonly StringWriter Output = new StringWriter();
+        /// <summary>The titles of the dialogs seen open while a menu item ran.</summary>
+        protected readonly List<string> Opened = new List<string>();
         protected readonly MainWindow Window;
 
         protected DeviceTest()
@@ -98,6 +100,7 @@ namespace IconChanger.Tests
                 // Only the newest open form answers, once the previous answer has begun; past the
                 // time limit, a form nobody answers is closed so that the test fails, not hangs.
                 Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f != Window && f.Visible);
+                if (form != null) Opened.Add(form.Text);
                 if (form != null && !posted && pending.Count > 0 && form.Text == pending.Peek().Title
                     && (form.GetType().Name == "MessageBoxForm") == pending.Peek().IsBox)
                 {

@@ -109,6 +109,15 @@ namespace IconChanger.Tests
             Assert.Equal(calculator, Item("Calculator.lnk").ImageIndex);
             Click("menu_HideDefaultIcon");
             Assert.Equal(own, Item("Games").ImageIndex);
+
+            // Inside a folder, ".." keeps its own image both ways.
+            Open("Games");
+            int parent = Item("..").ImageIndex;
+            Click("menu_ShowDefaultProgramIcons");
+            Assert.Equal(parent, Item("..").ImageIndex);
+            Click("menu_ShowDefaultProgramIcons");
+            Assert.Equal(parent, Item("..").ImageIndex);
+            Assert.DoesNotContain("Error Occured", Opened);
         }
 
         [Fact]

@@ -49,10 +49,12 @@ namespace IconChanger.Tests
         }
 
         [Fact]
-        public void LoadThemeWritesPickedThemesIconsAndRanks()
+        public void LoadThemeWritesPickedThemesIconsAndRanksAndShowsTheIcons()
         {
-            string theme = Path.Combine(Folder("Blue"), "Blue.ictp"), png = Path.Combine(Root, "games.png");
+            // The icon sits in the theme's own folder, where Save Theme puts it.
+            string folder = Folder("Blue"), theme = Path.Combine(folder, "Blue.ictp"), png = Path.Combine(folder, "blue.png");
             Directory.CreateDirectory(Path.GetDirectoryName(theme));
+            File.Copy(Path.Combine(Root, "games.png"), png);
             File.WriteAllText(theme, "[v1.0]\r\n" + Start + @"\Notes.lnk;" + png + ";700000\r\n");
             Click("menu_LoadTheme",
                 On("Load Theme", Press("...")),
@@ -70,6 +72,8 @@ namespace IconChanger.Tests
                 Box("Load Theme", "OK"));
             Assert.Equal("Notes.lnk", Names[0]);
             Assert.Equal(png, Reg(Start + @"\Notes.lnk", "Icon"));
+            Assert.DoesNotContain("Error Occured", Opened);
+            Assert.NotEqual(Item("Calculator.lnk").ImageIndex, Item("Notes.lnk").ImageIndex);
         }
     }
 }
