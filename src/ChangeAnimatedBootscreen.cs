@@ -158,22 +158,34 @@ namespace IconChanger
 				file_filter = "WAV Files|*.wav";
 			}
 
-			SelectPictureDialog ofd = new SelectPictureDialog();
-			// Drops the trailing "|*.gif" or "|*.wav" (6 chars), e.g. "GIF Files|*.gif" (15)
-			// becomes "GIF Files".
-			ofd.Title = "Select " + file_filter.Substring(0, file_filter.Length -6);
-			ofd.Filter = file_filter;
-			ofd.ShowDialog();
-			// An empty FileName means the dialog was cancelled, so the box is left as it was.
-			if (ofd.FileName != string.Empty)
+			string file_name;
+			if (sender == btnBrowseWAV)
+			{
+				// The picture picker lists images only, so a sound is picked in a file dialog.
+				OpenFileDialog wav = new OpenFileDialog();
+				wav.Filter = file_filter;
+				file_name = wav.ShowDialog() == DialogResult.OK ? wav.FileName : string.Empty;
+			}
+			else
+			{
+				SelectPictureDialog ofd = new SelectPictureDialog();
+				// Drops the trailing "|*.gif" (6 chars), e.g. "GIF Files|*.gif" (15) becomes
+				// "GIF Files".
+				ofd.Title = "Select " + file_filter.Substring(0, file_filter.Length -6);
+				ofd.Filter = file_filter;
+				ofd.ShowDialog();
+				file_name = ofd.FileName;
+			}
+			// An empty file name means the dialog was cancelled, so the box is left as it was.
+			if (file_name != string.Empty)
 			{
 				if (sender == btnBrowseGIF)
 				{
-					txGIF.Text = ofd.FileName;
+					txGIF.Text = file_name;
 				}
 				else if (sender == btnBrowseWAV) 
 				{
-					txWAV.Text = ofd.FileName;
+					txWAV.Text = file_name;
 				}
 			}
 		}

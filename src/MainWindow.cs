@@ -1219,13 +1219,15 @@ namespace IconChanger
                     // load the image
                     try
                     {
-                        Bitmap img = new Bitmap(_pictDlg.FileName);
+                        new Bitmap(_pictDlg.FileName).Dispose();
                     }
                     catch (Exception E)
                     {
                         E.GetType();
 
+                        // An image that cannot be loaded is not stored.
                         MessageBox.Show("Unable to handle the PNG image.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+                        return;
                     }
 
                     DirectoryInfo dir = new DirectoryInfo(_pictDlg.FileName);

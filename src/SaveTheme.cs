@@ -63,9 +63,17 @@ namespace IconChanger
 			{
 				MessageBox.Show("Please enter the theme name. Thanks.", "Theme Name Missing", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
 			}
+			else if (this.txThemeName.Text.Trim('.') == string.Empty || this.txThemeName.Text.IndexOfAny(new char[] { '\\', '/', ':', '*', '?', '"', '<', '>', '|' }) >= 0)
+			{
+				// The name becomes one folder under base_theme_folder, so it cannot hold a path.
+				MessageBox.Show("Please enter the theme name without \\ / : * ? \" < > |. Thanks.", "Theme Name Invalid", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
+			}
 			else
 			{
 				// Each theme gets its own folder under base_theme_folder, named exactly as typed.
+				// The button stays off while the save runs, so a tap let through by DoEvents
+				// starts no second save.
+				this.btnStart.Enabled = false;
 				string destination = Path.Combine(GlobalHelper.base_theme_folder, this.txThemeName.Text);
 				DialogResult answer;
 
@@ -74,6 +82,7 @@ namespace IconChanger
 					answer = MessageBox.Show(this.txThemeName.Text + " already exists. Do you want to overwrite it?", "Theme Exists", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
 					if (answer == DialogResult.No)
 					{
+						this.btnStart.Enabled = true;
 						return;
 					} 
 					else 
@@ -116,11 +125,15 @@ namespace IconChanger
 						if (File.Exists(tp.Imagepath))
 						{
 							destinationImage = Path.Combine(destination, Path.GetFileName(tp.Imagepath));
+							if (File.Exists(destinationImage))
+							{
+								// The file name is taken by an earlier key's icon, so this copy
+								// gets the key's number in front.
+								destinationImage = Path.Combine(destination, x.ToString() + "_" + Path.GetFileName(tp.Imagepath));
+							}
 							try 
 							{
 
-								// An image that is already in the folder is kept, so keys whose
-								// icons share a file name all point at the first copy.
 								if (!File.Exists(destinationImage))
 								{
 									File.Copy(tp.Imagepath, destinationImage, true);
@@ -129,12 +142,13 @@ namespace IconChanger
 							} 
 							catch(Exception exc)
 							{
-								// A failed copy is reported and the loop goes on with the next
-								// key.
+								// A failed copy is reported, the key is listed with no icon, and the
+								// loop goes on with the next key.
 								using (ExceptionBox.Window win = new ExceptionBox.Window("ERROR", ExceptionBox.ExceptionIcons.Error, "An error occured while copying " + Path.GetFileName(destinationImage), exc))
 								{
 									win.ShowDialog();
 								}
+								destinationImage = string.Empty;
 							}
 						}
 					}

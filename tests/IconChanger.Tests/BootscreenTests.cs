@@ -23,7 +23,8 @@ namespace IconChanger.Tests
                 On("Change Animated Bootscreen", f => shown = Controls(f).First(c => c.Name == "txGIF").Text, Press("btnBrowseGIF")),
                 On("Select GIF Files", Pick(gif)),
                 On("Change Animated Bootscreen", Press("btnBrowseWAV")),
-                On("Select WAV Files", Pick(wav)),
+                // A sound is picked in a file dialog, not in the picture picker.
+                On("Open", Pick(wav)),
                 On("Change Animated Bootscreen", Press("Save"), Press("Close")));
             Assert.Equal(@"\Windows\animated.gif", shown);
             Assert.Equal(Path.Combine(GlobalHelper.base_theme_cache_folder, "boot.gif"), Reg(Animation, "StartupGif"));

@@ -22,13 +22,20 @@ namespace IconChanger.Tests
         public void SaveThemeCopiesIconsAndWritesKeyIconRankLines()
         {
             string folder = Folder("Green");
+            bool tapped = false;
             Click("menu_SaveTheme",
                 On("Save Theme", Press("Start Packing")),
                 Box("Theme Name Missing", "OK"),
-                On("Save Theme", Set("txThemeName", "Green"), Press("Start Packing")),
+                On("Save Theme", f => Controls(f).First(c => c.Name == "lblStatus").TextChanged += delegate
+                    {
+                        // A second tap on Start while the save runs starts no second save.
+                        if (!tapped) f.BeginInvoke((MethodInvoker)delegate { Press("Start Packing")(f); });
+                        tapped = true;
+                    }, Set("txThemeName", "Green"), Press("Start Packing")),
                 Box("Information", "OK"),
                 Box("Save Theme", "OK"));
             string[] lines = File.ReadAllLines(Path.Combine(folder, "Green.ictp"));
+            Assert.Equal(lines.Distinct(), lines);
             Assert.Equal("[v1.0]", lines[0]);
             Assert.Contains(Start + @"\Games;" + Path.Combine(folder, "games.png") + ";600000", lines);
             Assert.Contains(Start + @"\Notes.lnk;;300000", lines);
