@@ -92,7 +92,7 @@ namespace IconChanger
 			foreach (string line in lines)
 			{
 				string[] fields = line.Split(';');
-				SetSatusText("Loading " + Path.GetFileName(fields[0]));
+				SetStatusText("Loading " + Path.GetFileName(fields[0]));
 				IO.SetRegValue("HKEY_LOCAL_MACHINE\\" + fields[0], "Icon", fields[1]);
 				IO.SetRegValue("HKEY_LOCAL_MACHINE\\" + fields[0], "Rank", fields[2]);
 				x++;
@@ -102,7 +102,7 @@ namespace IconChanger
 			this.Close();
 		}
 
-		private void SetSatusText(string text)
+		private void SetStatusText(string text)
 		{
 			this.lblStatus.Text = string.Format("Status: {0}", text);
 			Application.DoEvents();

@@ -87,7 +87,7 @@ namespace IconChanger
 					} 
 					else 
 					{
-						SetSatusText("deleting old files..");
+						SetStatusText("deleting old files..");
 						// Only top-level files are removed. Attributes are reset first because
 						// File.Delete throws on read-only files.
 						foreach (string file in Directory.GetFiles(destination))
@@ -103,7 +103,7 @@ namespace IconChanger
 					Directory.CreateDirectory(destination);
 				}
 				MessageBox.Show("Saving your current customization may take a while. Please wait patiently.", "Information", MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
-				SetSatusText("Scanning registry ..");
+				SetStatusText("Scanning registry ..");
 				// Depth-first walk of the whole start tree under HKLM. Each key is added to alTags
 				// before its children, so the list file is written in parent-then-child order.
 				RecurseRegistry("Security\\Shell\\startinfo\\start");
@@ -117,7 +117,7 @@ namespace IconChanger
 				foreach (TagProperties tp in alTags)
 				{
 					string destinationImage = string.Empty;
-					SetSatusText("Copying " + Path.GetFileName(tp.Fullpath));
+					SetStatusText("Copying " + Path.GetFileName(tp.Fullpath));
 
 					 
 					if (tp.Imagepath != string.Empty)
@@ -174,7 +174,7 @@ namespace IconChanger
 				// The checkbox is hidden in InitializeControls, and nothing shown checks it.
 				if (this.cbShortcuts.Checked == true)
 				{
-					SetSatusText("Copying shortcuts ..");
+					SetStatusText("Copying shortcuts ..");
 					string programsPath = Path.Combine(destination, "Programs");
 					Directory.CreateDirectory(programsPath);
 					FileCopy(Path.Combine(GlobalHelper.base_folder, "Programs"), programsPath);
@@ -234,7 +234,7 @@ namespace IconChanger
 			}
 		}
 
-		private void SetSatusText(string text)
+		private void SetStatusText(string text)
 		{
 			this.lblStatus.Text = string.Format("Status: {0}", text);
 			// The save runs on the UI thread. DoEvents lets the label repaint between steps, and
@@ -256,7 +256,7 @@ namespace IconChanger
 				string destFile = System.IO.Path.Combine(d2.FullName, fileInfo.Name);
 				if (!File.Exists(destFile))
 				{
-					SetSatusText("Copying " + Path.GetFileName(destFile));
+					SetStatusText("Copying " + Path.GetFileName(destFile));
 					System.IO.File.Copy(file, destFile, true);
 				}
 			}
