@@ -684,9 +684,8 @@ namespace IconChanger
                 {
                     regicon = IO.GetRegValue(regSubKey, "Icon").ToString();
                 }
-                catch (Exception E)
+                catch (Exception)
                 {
-                    E.GetType();
                     regicon = string.Empty;
                 }
 
@@ -695,9 +694,8 @@ namespace IconChanger
                 {
                     tp.Rank = IO.GetRegValue(regSubKey, "Rank").ToString();
                 }
-                catch (Exception E)
+                catch (Exception)
                 {
-                    E.GetType();
                     // A missing Rank falls back to "400000", the same rank InstallTodayIcon gives
                     // the Today entry.
                     tp.Rank = "400000";
@@ -743,7 +741,7 @@ namespace IconChanger
                 // The shell's own icon is cached under the entry path plus ".org".
                 // ShowHideDefaultIcon and ShowHideDefaultProgramIcon can then swap it in by key
                 // without reloading anything.
-                int icoidx = AddIconToList(tp.FileFolderPath + ".org", ico);
+                AddIconToList(tp.FileFolderPath + ".org", ico);
                 #endregion
 
                 lv.SubItems.Add(tp.Rank);
@@ -835,17 +833,15 @@ namespace IconChanger
 
                     lv.ImageIndex = AddIconToList(regicon);
                 }
-                catch (Exception E)
+                catch (Exception)
                 {
-                    E.GetType();
-
                     lv.ImageIndex = AddIconToList(@"paint_file", Resources.paint_file);
                     regicon = string.Empty;
                 }
 
                 #region Get original Thumbnail
                 Icon ico = shellicon.GetIcon(file);
-                int icoidx = AddIconToList(file + ".org", ico);
+                AddIconToList(file + ".org", ico);
                 #endregion
 
 
@@ -854,9 +850,8 @@ namespace IconChanger
                 {
                     tp.Rank = IO.GetRegValue(@"HKEY_LOCAL_MACHINE\Security\Shell\startinfo\start" + tagpath, "Rank").ToString();
                 }
-                catch (Exception E)
+                catch (Exception)
                 {
-                    E.GetType();
                     tp.Rank = "400000";
                 }
 
@@ -911,17 +906,15 @@ namespace IconChanger
 
                     lv.ImageIndex = AddIconToList(regicon);
                 }
-                catch (Exception E)
+                catch (Exception)
                 {
-                    E.GetType();
-
                     lv.ImageIndex = AddIconToList(@"paint_file", Resources.paint_file);
                     regicon = string.Empty;
                 }
 
                 #region Get original Thumbnail
                 Icon ico = shellicon.GetIcon(file);
-                int icoidx = AddIconToList(file + ".org", ico);
+                AddIconToList(file + ".org", ico);
                 #endregion
 
                 // get rank
@@ -929,9 +922,8 @@ namespace IconChanger
                 {
                     tp.Rank = IO.GetRegValue(@"HKEY_LOCAL_MACHINE\Security\Shell\startinfo\start" + tagpath, "Rank").ToString();
                 }
-                catch (Exception E)
+                catch (Exception)
                 {
-                    E.GetType();
                     tp.Rank = "400000";
                 }
 
@@ -1180,7 +1172,6 @@ namespace IconChanger
                 else
                 {
                     lvLists.ContextMenu = contextMenu1;
-                    TagProperties tp = (TagProperties)selItem.Tag;
                 }
             }
         }
@@ -1221,10 +1212,8 @@ namespace IconChanger
                     {
                         new Bitmap(_pictDlg.FileName).Dispose();
                     }
-                    catch (Exception E)
+                    catch (Exception)
                     {
-                        E.GetType();
-
                         // An image that cannot be loaded is not stored.
                         MessageBox.Show("Unable to handle the PNG image.", this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
                         return;

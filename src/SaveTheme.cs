@@ -248,9 +248,8 @@ namespace IconChanger
 		/// </summary>
 		private void FileCopy(string source, string destination)
 		{
-			foreach (string f1 in System.IO.Directory.GetFiles(source))
+			foreach (string file in System.IO.Directory.GetFiles(source))
 			{
-				string file = f1;
 				FileInfo fileInfo = new FileInfo(file);
 				DirectoryInfo d2 = new DirectoryInfo(destination);
 				string destFile = System.IO.Path.Combine(d2.FullName, fileInfo.Name);
