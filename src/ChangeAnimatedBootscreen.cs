@@ -51,7 +51,7 @@ namespace IconChanger
 			{
 				// If either value cannot be read, both boxes are cleared.
 				this.txGIF.Text = IO.GetRegValue("HKEY_LOCAL_MACHINE\\Software\\HTC\\HTCAnimation", "StartupGif").ToString();
-				this.txWAV.Text = IO.GetRegValue("HKEY_LOCAL_MACHINE\\Software\\HTC\\HTCAnimation", "StartupWAv").ToString();
+				this.txWAV.Text = IO.GetRegValue("HKEY_LOCAL_MACHINE\\Software\\HTC\\HTCAnimation", "StartupWav").ToString();
 			}
 			catch (Exception)
 			{
