@@ -112,7 +112,7 @@ namespace IconChanger
 				int x = 0;
 				Version version = Assembly.GetExecutingAssembly().GetName().Version;
 				// Header line, e.g. version 1.2 gives "[v1.2]" followed by CRLF.
-				string prettyPrint = "[v" + version.Major.ToString() + "." + version.Minor.ToString() + "]\r\n";
+				string themeList = "[v" + version.Major.ToString() + "." + version.Minor.ToString() + "]\r\n";
 
 				foreach (TagProperties tp in alTags)
 				{
@@ -154,7 +154,7 @@ namespace IconChanger
 					}
 					// One line per key, as "key;copied image path;rank". The middle field is empty
 					// when the key had no usable icon.
-					prettyPrint = prettyPrint + tp.Fullpath + ";" + destinationImage + ";" + tp.Rank + "\r\n";
+					themeList = themeList + tp.Fullpath + ";" + destinationImage + ";" + tp.Rank + "\r\n";
 				
 					x++;
 					pBar.Value = x;
@@ -165,7 +165,7 @@ namespace IconChanger
 				StreamWriter sw = new StreamWriter(Path.Combine(destination, this.txThemeName.Text + ".ictp"));
 				try
 				{
-					sw.Write(prettyPrint);
+					sw.Write(themeList);
 				}
 				finally
 				{
@@ -251,8 +251,8 @@ namespace IconChanger
 			foreach (string file in System.IO.Directory.GetFiles(source))
 			{
 				FileInfo fileInfo = new FileInfo(file);
-				DirectoryInfo d2 = new DirectoryInfo(destination);
-				string destFile = System.IO.Path.Combine(d2.FullName, fileInfo.Name);
+				DirectoryInfo destinationInfo = new DirectoryInfo(destination);
+				string destFile = System.IO.Path.Combine(destinationInfo.FullName, fileInfo.Name);
 				if (!File.Exists(destFile))
 				{
 					SetStatusText("Copying " + Path.GetFileName(destFile));
@@ -260,16 +260,16 @@ namespace IconChanger
 				}
 			}
 
-			foreach (string d in Directory.GetDirectories(source))
+			foreach (string directory in Directory.GetDirectories(source))
 			{
-				DirectoryInfo dirInfo = new DirectoryInfo(d);
-				DirectoryInfo d2 = new DirectoryInfo(destination);
-				string destFile = System.IO.Path.Combine(d2.FullName, dirInfo.Name);
-				if (!Directory.Exists(destFile))
+				DirectoryInfo dirInfo = new DirectoryInfo(directory);
+				DirectoryInfo destinationInfo = new DirectoryInfo(destination);
+				string destDir = System.IO.Path.Combine(destinationInfo.FullName, dirInfo.Name);
+				if (!Directory.Exists(destDir))
 				{
-					Directory.CreateDirectory(destFile);
+					Directory.CreateDirectory(destDir);
 				}
-				FileCopy(d, destFile);
+				FileCopy(directory, destDir);
 			}
 
 		}
