@@ -1221,11 +1221,11 @@ namespace IconChanger
 
                     DirectoryInfo dir = new DirectoryInfo(_pictDlg.FileName);
 
-                    string regvalue = @"HKEY_LOCAL_MACHINE\Security\Shell\startinfo\start" + tp.Basepath;
+                    string regkey = @"HKEY_LOCAL_MACHINE\Security\Shell\startinfo\start" + tp.Basepath;
 
                     // The chosen path is stored as given, and the list is rebuilt afterwards to
                     // show the new icon.
-                    IO.SetRegValue(regvalue, "Icon", _pictDlg.FileName);
+                    IO.SetRegValue(regkey, "Icon", _pictDlg.FileName);
                     // The folder of the chosen file is remembered so the next browse starts there.
                     _last_browsed_path_in_pictdlg = dir.Parent.FullName;
                 }
@@ -1249,10 +1249,10 @@ namespace IconChanger
             
             try
             {
-                string regvalue = @"HKEY_LOCAL_MACHINE\Security\Shell\startinfo\start" + tp.Basepath;
+                string regkey = @"HKEY_LOCAL_MACHINE\Security\Shell\startinfo\start" + tp.Basepath;
                 // The Icon value is set to an empty string rather than deleted. File.Exists fails
                 // on it during the rebuild, so the placeholder image is shown.
-                IO.SetRegValue(regvalue, "Icon", string.Empty);
+                IO.SetRegValue(regkey, "Icon", string.Empty);
                 
                 BuildListFromRegistry(GlobalHelper._last_browsed_path);
             }
@@ -1272,9 +1272,9 @@ namespace IconChanger
         {
             // The folder is created in _last_local_path, which is set by the most recent list
             // build.
-            using (CreateFolderWindow CreateFolder = new CreateFolderWindow(_last_local_path, string.Empty))
+            using (CreateFolderWindow createFolder = new CreateFolderWindow(_last_local_path, string.Empty))
             {
-                CreateFolder.ShowDialog();
+                createFolder.ShowDialog();
             }
 
             BuildListFromRegistry(GlobalHelper._last_browsed_path);
@@ -1287,9 +1287,9 @@ namespace IconChanger
             
             // The dialog receives the entry's mapped file-system path and its current display
             // name.
-            using (CreateFolderWindow RenFolder = new CreateFolderWindow(tp.FileFolderPath, selItem.Text))
+            using (CreateFolderWindow renameFolder = new CreateFolderWindow(tp.FileFolderPath, selItem.Text))
             {
-                RenFolder.ShowDialog();
+                renameFolder.ShowDialog();
             }
 
             BuildListFromRegistry(GlobalHelper._last_browsed_path);
