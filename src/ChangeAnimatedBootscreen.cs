@@ -162,9 +162,9 @@ namespace IconChanger
 			if (sender == btnBrowseWAV)
 			{
 				// The picture picker lists images only, so a sound is picked in a file dialog.
-				OpenFileDialog wav = new OpenFileDialog();
-				wav.Filter = file_filter;
-				file_name = wav.ShowDialog() == DialogResult.OK ? wav.FileName : string.Empty;
+				OpenFileDialog dialog = new OpenFileDialog();
+				dialog.Filter = file_filter;
+				file_name = dialog.ShowDialog() == DialogResult.OK ? dialog.FileName : string.Empty;
 			}
 			else
 			{
